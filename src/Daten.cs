@@ -250,7 +250,7 @@ namespace Schilderwald
 				IsAsian = false;
 			}
 			
-            strInn = csaPath[1] + language + "\\";
+            strInn = csaPath[1] + language + "/";
             // testUnicode needs strInn and strEdatei, so it must follow the lines above. Codepage
             // and every later file read depend on its result.
             isUnicode = testUnicode();

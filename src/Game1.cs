@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 using System.Text;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -240,11 +239,11 @@ namespace Schilderwald
             daten = new Daten(commandline);
 
             strInstrWav = "Instrwav";
-            Contentsubdir = @"Schwld\";
+            Contentsubdir = "Schwld/";
             pathtoinstruwav = "schwld"+this.ReadInstrWav();
 
             bool fileexists;
-            string datei = "Content\\" + Contentsubdir + pathtoinstruwav + ".wma";
+            string datei = "Content/" + Contentsubdir + pathtoinstruwav + ".wma";
 
             fileexists = File.Exists(datei);
             if (!fileexists)
@@ -1563,7 +1562,7 @@ namespace Schilderwald
         {
             // Write Log file (RQB Schilder Wald der Verkehrsregeln) in Syntax. Research Query = R
             IsMouseVisible = true;
-            Cursor.Current = Cursors.WaitCursor;
+            Mouse.SetCursor(MouseCursor.Wait);
 
             Encoding encoding;
             if (daten.isUnicode)

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 
 namespace Schilderwald
 {
@@ -15,6 +14,8 @@ namespace Schilderwald
 
         static void Main(string[] args)
         {
+            // Die Aufgabendateien stehen in Codepage 850.
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             try
             {
                 if (args.Length == 0) 

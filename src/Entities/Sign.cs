@@ -148,7 +148,7 @@ namespace Schilderwald.Entities
                     // noLimit also lifts a ban.
                     if (Daten.NurUeberholverbotende)
                     {
-                        if (lastSign == SignType.NoPassing)
+                        if (lastSign == SignType.noPassing)
                         {
                                 nachNoOvertaking = true;
                         }
@@ -171,7 +171,7 @@ namespace Schilderwald.Entities
                             nachNoOvertaking = false;
                         }
 
-                        else if (lastSign == SignType.NoPassing)
+                        else if (lastSign == SignType.noPassing)
                         {
                             nachNoOvertaking = true;
                         }                        

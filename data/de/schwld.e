@@ -1,0 +1,11 @@
+Schilderwald der Verkehrsregeln
+Aufgabendatei
+"Schilderwald der Verkehrsregeln"
+"Szene"
+"Frage"
+"AT CH"
+"FR IT"
+"Ende"
+Stufe 1
+b111,0,3,3,3,traf_DE.txt,schwld.lst,3
+*

@@ -1321,11 +1321,16 @@ namespace Schilderwald
             {
                 scale = 1 + (float)((float)(midCarsY + (int)(this.mittelstreifenPos * scale + i * (float)this.texEinfachMittelstreifen.Height * yScale * scale)) / (float)g.Viewport.Height * 0.75f);
 
+                int segmentY = midCarsY + (int)(this.mittelstreifenPos * scale) + (int)((i - 1) * (float)this.texEinfachMittelstreifen.Height * yScale * scale);
+                // Above the latest sign (past it) the state after that sign holds, below it the
+                // state before it.
+                bdoppleterMittelstreifen = segmentY < Sign.YPosSign ? Sign.nachNoOvertaking : Sign.vorNoOvertaking;
+
                 // The double median texture is chosen only through bdoppleterMittelstreifen. Its
                 // position and size are still taken from the single stripe texture.
                 spriteBatch.Draw(this.bdoppleterMittelstreifen?this.texDoppelMittelstreifen:this.texEinfachMittelstreifen,
                     new Rectangle(this.mittelstreifenPosX - (int)(this.texEinfachMittelstreifen.Width / 2 * this.yScale * scale),
-                    midCarsY + (int)(this.mittelstreifenPos * scale) + (int)((i - 1) * (float)this.texEinfachMittelstreifen.Height * yScale * scale),
+                    segmentY,
                     (int)(this.texEinfachMittelstreifen.Width * this.yScale * scale), (int)((this.texEinfachMittelstreifen.Height + 1) * this.yScale * scale * scale)),
                     new Rectangle (0,0,this.texEinfachMittelstreifen.Width, this.texEinfachMittelstreifen.Height),
                     Color.LightGray);

@@ -12,6 +12,9 @@ namespace cogpack
         public static Dictionary<string, string> Read(string path, int codepage = -1)
         {
             var werte = new Dictionary<string, string>();
+            // As in the task files, a Unicode file carries ".txt" behind the plain name.
+            if (!File.Exists(path) && File.Exists(path + ".txt"))
+                path = path + ".txt";
             if (!File.Exists(path))
                 throw new FileNotFoundException("file not found: " + path, path);
             using (StreamReader file = codepage == -1 ? new StreamReader(path) : new StreamReader(path, Encoding.GetEncoding(codepage)))

@@ -10,7 +10,6 @@ namespace Schilderwald.Tests
     {
         static string[] SampleRoadList()
         {
-            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             return File.ReadAllLines(Paths.Data + "de/schwld.lst", Encoding.GetEncoding(850));
         }
 

@@ -41,7 +41,7 @@ namespace Schilderwald.Entities
         private Rectangle quellRect = new Rectangle(0, 0, 240, 240);
 
         //Letzter Verkehrszeichentyp
-        private SignType lastSign = SignType.noLimit;
+        private SignType lastSign = (SignType)(-1);
 
         //Wurde Verkehrszeichentyp geändert
         private bool geaendert;
@@ -52,8 +52,8 @@ namespace Schilderwald.Entities
         public Sign(SignType signType, int aktivierungsZeit)
             : base(aktivierungsZeit)
         {
-            // lastSign starts as noLimit for each new instance, so a noLimit sign never sets
-            // geaendert and does not change the overtaking state.
+            // lastSign starts as no sign type, so every sign sets geaendert and changes the
+            // overtaking state when it appears.
             if (lastSign != signType)
             {
                 lastSign = signType;

@@ -18,12 +18,7 @@ namespace Schilderwald.Tests
         static string CopyOfSample()
         {
             string dir = Path.Combine(Path.GetTempPath(), "schwld-" + Guid.NewGuid().ToString("N"));
-            foreach (string f in Directory.GetFiles(Paths.Data, "*", SearchOption.AllDirectories))
-            {
-                string to = Path.Combine(dir, Path.GetRelativePath(Paths.Data, f));
-                Directory.CreateDirectory(Path.GetDirectoryName(to));
-                File.Copy(f, to);
-            }
+            GameRun.CopyDir(Paths.Data, dir);
             return dir;
         }
 

@@ -110,7 +110,7 @@ namespace Schilderwald.Tests
             }
         }
 
-        static void CopyDir(string from, string to)
+        public static void CopyDir(string from, string to)
         {
             Directory.CreateDirectory(to);
             foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));

@@ -65,7 +65,14 @@ namespace Schilderwald.Tests
             return s.Is(x, y, 0xd8, 0xd8, 0xd8) || s.Is(x, y, 0xff, 0xf3, 0xa0);
         }
 
-        public bool WaitForExit(int seconds) { return process.WaitForExit(seconds * 1000); }
+        public bool WaitForExit(int seconds)
+        {
+            if (!process.WaitForExit(seconds * 1000))
+                return false;
+            // Without a timeout it also waits until standard error is read to its end.
+            process.WaitForExit();
+            return true;
+        }
 
         public string[] RDat(string userDir = "user")
         {

@@ -1,7 +1,6 @@
 // Stand-in for the host suite's cogpack.Instruction, which can't be had: reads the instruction
 // file instru.ins in the user's folder; the first line is the heading, the rest the text.
 using System.IO;
-using System.Text;
 
 namespace cogpack
 {
@@ -13,7 +12,7 @@ namespace cogpack
         public Instruction(string ordner, int codepage)
         {
             string pfad = ordner + "instru.ins";
-            using (StreamReader file = codepage == -1 ? new StreamReader(pfad) : new StreamReader(pfad, Encoding.GetEncoding(codepage)))
+            using (StreamReader file = Settings.Open(pfad, codepage))
             {
                 Ueberschrift = file.ReadLine() ?? "";
                 InstruText = file.ReadToEnd().Replace("\r\n", "\n");

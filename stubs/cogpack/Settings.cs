@@ -17,7 +17,7 @@ namespace cogpack
                 path = path + ".txt";
             if (!File.Exists(path))
                 throw new FileNotFoundException("file not found: " + path, path);
-            using (StreamReader file = codepage == -1 ? new StreamReader(path) : new StreamReader(path, Encoding.GetEncoding(codepage)))
+            using (StreamReader file = Open(path, codepage))
             {
                 string line;
                 while ((line = file.ReadLine()) != null)
@@ -28,6 +28,12 @@ namespace cogpack
                 }
             }
             return werte;
+        }
+
+        /// <summary>codepage -1 lets StreamReader detect the encoding.</summary>
+        public static StreamReader Open(string path, int codepage)
+        {
+            return codepage == -1 ? new StreamReader(path) : new StreamReader(path, Encoding.GetEncoding(codepage));
         }
 
         public static string Get(Dictionary<string, string> werte, string name)

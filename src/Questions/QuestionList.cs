@@ -121,9 +121,10 @@ namespace Schilderwald.Questions
             }
             if (!found)
             {
-                i = startIndex;
-                // The backward search stops before index 0, so a match at index 0 is never found.
-                while (!found && i > 0)
+                // Backward from startIndex, or from the last place with numberOfSigns entries after
+                // it, down to index 0.
+                i = Math.Min(startIndex, listLength - 1 - numberOfSigns);
+                while (!found && i >= 0)
                 {
                     if (Convert.ToInt32(parts[i]) == lastSign)
                     {
@@ -266,9 +267,10 @@ namespace Schilderwald.Questions
                                 if (check)
                                 {
                                     // Question 5 is only allowed after question 4; if 4 is missing
-                                    // it overwrites a random earlier slot, which can drop a
-                                    // question already drawn.
-                                    QuestionSequence[rnd.Next(0, i)] = 4;
+                                    // it overwrites a random earlier slot other than the first,
+                                    // which can drop a question already drawn (at the second slot
+                                    // it takes the place of 5 itself).
+                                    QuestionSequence[rnd.Next(1, i)] = 4;
                                     check = false;
                                 }
                             }

@@ -47,8 +47,13 @@ namespace Schilderwald.Tests
             // Not ahead with room for two more, so backward: the 3 at index 1.
             Assert.Equal(new[] { SignType.speedLimit60, SignType.noPassing },
                 WithSigns("5,3,6,1,2,4,7,8").getSignSequence(5, 2, 3).ToArray());
-            // Backward stops before index 0, and 9 is nowhere.
-            Assert.Throws<Exception>(() => WithSigns("3,5,6,1,2,4,7,8").getSignSequence(5, 2, 3));
+            // Backward down to index 0.
+            Assert.Equal(new[] { SignType.speedLimit30, SignType.speedLimit60 },
+                WithSigns("3,5,6,1,2,4,7,8").getSignSequence(5, 2, 3).ToArray());
+            // Backward only from a place with room for two more: the 3 at index 1, not at the end.
+            Assert.Equal(new[] { SignType.PassingPermitted, SignType.doNotHavePriority },
+                WithSigns("1,3,2,4,3").getSignSequence(4, 2, 3).ToArray());
+            // 9 is nowhere.
             var e = Assert.Throws<Exception>(() => WithSigns("1,2,3,4,5,6,7,8").getSignSequence(0, 2, 9));
             Assert.Equal("Sign not found in ListFile", e.Message);
         }
@@ -113,13 +118,10 @@ namespace Schilderwald.Tests
                 int[] seq = list.QuestionSequence;
 
                 Assert.Equal(4, seq.Distinct().Count());
-                Assert.DoesNotContain(seq[0], new[] { 3, 5 });
+                Assert.DoesNotContain(seq[0], new[] { 3, 4, 5 });
                 Assert.Equal(0, list.QuestionRound);
                 if (!oneCar)
-                {
                     Assert.DoesNotContain(5, seq);
-                    Assert.NotEqual(4, seq[0]);
-                }
                 else if (seq.Contains(5))
                 {
                     colourAsked = true;

@@ -253,11 +253,13 @@ namespace Schilderwald.Entities
                         {
                             addEntity(new Sign(SignType.havePriority, random.Next(durationPerEntity + delay, durationPerEntity * 2 - Laufzeit)));
                             questions.getQuestionByType(QuestionType.isPriority).Correct = 0; // Wird immer gut gesetzt
+                            lastSign = SignType.havePriority;
                         }
                         else
                         {
                             addEntity(new Sign(SignType.doNotHavePriority, random.Next(durationPerEntity+delay, durationPerEntity * 2 - Laufzeit)));
                             questions.getQuestionByType(QuestionType.isPriority).Correct = 1; // Wird immer gut gesetzt
+                            lastSign = SignType.doNotHavePriority;
                         }
                     }
                     else
@@ -266,11 +268,13 @@ namespace Schilderwald.Entities
                         {
                             addEntity(new Sign(SignType.PassingPermitted, random.Next(durationPerEntity+delay, durationPerEntity * 2 - Laufzeit)));
                             questions.getQuestionByType(QuestionType.isOvertakeAllowed).Correct = 1; // Wird immer gut gesetzt
+                            lastSign = SignType.PassingPermitted;
                         }
                         else
                         {
                             addEntity(new Sign(SignType.noPassing, random.Next(durationPerEntity+delay, durationPerEntity * 2 - Laufzeit)));
                             questions.getQuestionByType(QuestionType.isOvertakeAllowed).Correct = 0; // Wird immer gut gesetzt
+                            lastSign = SignType.noPassing;
                         }
                     }
 
@@ -278,8 +282,8 @@ namespace Schilderwald.Entities
                 else if (random.NextDouble() < 0.66) 
                 {
                     int zw;
-                    // Next(1, 4) yields 1..3, so case 4 is never reached.
-                    zw = random.Next(1, 4);
+                    // Next(1, 5) yields 1..4, one case each.
+                    zw = random.Next(1, 5);
                     switch (zw) 
                     {
                         case 1:
@@ -362,7 +366,7 @@ namespace Schilderwald.Entities
                 }
                 else //NOLIMIT KORREKT SETZTEN
                 {
-                    int zw = random.Next(1, 4);
+                    int zw = random.Next(1, 5);
                     switch (zw) 
                     {
                         case 1:

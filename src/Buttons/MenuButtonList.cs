@@ -192,14 +192,14 @@ namespace Schilderwald.Buttons
                     {
                         // Only the first character of the trimmed, lower-cased button text is
                         // compared, so buttons sharing a first letter are reached in turn through
-                        // start.
-                        if (cf.CheckButtonText(buttonList[i].Wert.Trim().Substring(0, 1).ToLower(), k))
+                        // start; a text of spaces alone has no such character.
+                        if (buttonList[i].Wert.Trim() != "" && cf.CheckButtonText(buttonList[i].Wert.Trim().Substring(0, 1).ToLower(), k))
                         {
                             letzterkey = k;
-                            // The next search for the same letter begins after the focused button,
-                            // so repeated presses cycle through matching buttons; past the last
-                            // button it wraps to 0.
-                            start = index + 1;
+                            // The next search for the same letter begins after the button that
+                            // gets the focus, so repeated presses cycle through matching buttons;
+                            // past the last button it wraps to 0.
+                            start = (released ? i : index) + 1;
                             if (start > (buttonList.Count - 1)) start = 0;
 
                             // A held key only moves focus once; released is set again when

@@ -130,8 +130,8 @@ namespace Schilderwald.Buttons
         }
 
         /// <summary>
-        /// Clears the rows and the answer state, but buttonList and start are kept, so the same
-        /// confirm button is reused for the next question.
+        /// Clears the rows and the answer state, but buttonList is kept, so the same confirm
+        /// button is reused for the next question; the letter search starts at the first row.
         /// </summary>
         public void resetRadioButton()
         {
@@ -145,6 +145,7 @@ namespace Schilderwald.Buttons
 
             radioIndex = 0;
             index = -1;
+            start = 0;
             längsterText = 0;
 
             // Set to false so the first Enter of the next question is accepted.
@@ -176,16 +177,16 @@ namespace Schilderwald.Buttons
                 längsterText = (int)fontAusgabe.MeasureString(value).X + 20;
 
                 // The earlier rows are re-centred with the new width, so all rows keep the same
-                // left edge.
-                x = (int)(Daten.Auflösung.X - längsterText) / 2;
+                // left edge; like Draw, the width is scaled with yScale.
+                x = (int)(Daten.Auflösung.X - längsterText * yScale) / 2;
 
                 for(y = 0; y < rectList.Count; y++)
                 {
-                    rectList[y] = new Rectangle(x, rectList[y].Y, längsterText, höhe);
+                    rectList[y] = new Rectangle(x, rectList[y].Y, (int)(längsterText * yScale), höhe);
                 }
             }
 
-            x = (int)(Daten.Auflösung.X - längsterText) / 2;
+            x = (int)(Daten.Auflösung.X - längsterText * yScale) / 2;
 
             // Row n (counting from 0) is placed at ersterButtonPos + (n + 1) * höhe, so even the
             // first row sits one row height below ersterButtonPos.
@@ -224,15 +225,15 @@ namespace Schilderwald.Buttons
                 //Alle Rect in der List müssen angepasst werden
                 längsterText = (int)sizef.Width + 20;
 
-                x = (int)(Daten.Auflösung.X - längsterText) / 2;
+                x = (int)(Daten.Auflösung.X - längsterText * yScale) / 2;
 
                 for (y = 0; y < rectList.Count; y++)
                 {
-                    rectList[y] = new Rectangle(x, rectList[y].Y, längsterText, höhe);
+                    rectList[y] = new Rectangle(x, rectList[y].Y, (int)(längsterText * yScale), höhe);
                 }
             }
 
-            x = (int)(Daten.Auflösung.X - längsterText) / 2;
+            x = (int)(Daten.Auflösung.X - längsterText * yScale) / 2;
 
             int addY = höhe;
 
@@ -398,18 +399,18 @@ namespace Schilderwald.Buttons
                     gedrueckteTaste = key.ToString().ToLower();
                     for (int i = start; i < values.Count; i++)
                     {
-                        // Compares the first letter of each row with the key. A row whose text is
-                        // empty or only whitespace makes Substring throw.
-                        if (cf.CheckButtonText(values[i].Trim().Substring(0, 1).ToLower(), key))
+                        // Compares the first letter of each row with the key; a row of spaces alone
+                        // has none.
+                        if (values[i].Trim() != "" && cf.CheckButtonText(values[i].Trim().Substring(0, 1).ToLower(), key))
                         {
                             letzterkey = key;
 
                             if (values.Count > 2)
                             {
-                                // The next search starts after the current row, so pressing the
-                                // same letter again moves on through all rows that share that
-                                // initial.
-                                start = radioIndex + 1;
+                                // The next search starts after the row that gets the highlight,
+                                // so pressing the same letter again moves on through all rows
+                                // that share that initial.
+                                start = (released ? i : radioIndex) + 1;
                             }
                             else
                             {
@@ -581,8 +582,7 @@ namespace Schilderwald.Buttons
 
         public void Draw(SpriteBatch spriteBatch)
         {
-            // This x uses längsterText * yScale, while the stored rows use längsterText, so both
-            // line up only when yScale is 1.
+            // The same x and width as the stored rows, so the drawn rows are the ones clicked.
             int x = (int)(Daten.Auflösung.X - längsterText * yScale) / 2;
 
             //Draw des Hauptrects

@@ -247,6 +247,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
                         touchPosition = new Rectangle((int)tl.Position.X, (int)tl.Position.Y, 1, 1);
                         if (touchPosition.Intersects(this.destinationViereck))
                         {
+                            isMouseActive = true;
                             myButtonState = MyButtonState.active;
                             return;
                         }
@@ -355,7 +356,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
                         gedrueckt = true;
                         released = false;
                     }
-                    else if (cf.CheckButtonText(wert.Trim().ToLower().Substring(0, 1), tastaturtasten))
+                    else if (wert.Trim() != "" && cf.CheckButtonText(wert.Trim().ToLower().Substring(0, 1), tastaturtasten))
                     {
                         gedrueckt = true;
                         released = false;
@@ -512,6 +513,9 @@ namespace Schilderwald.Buttons.ButtonPrivat
 
             // The stream must be rewound after saving or FromStream would read from the end.
             stream.Seek(0, SeekOrigin.Begin);
+            // The texture of the previous caption is released before it is replaced.
+            if (TextTexture != null)
+                TextTexture.Dispose();
             TextTexture = Texture2D.FromStream(graphicsdevice, stream);
             return TextTexture;
         }

@@ -550,6 +550,8 @@ namespace Schilderwald
 
             } catch (Exception) {
                 throw new Exception("efile error"); 
+            } finally {
+                if (file != null) file.Close();
             }
 
             
@@ -578,6 +580,7 @@ namespace Schilderwald
 	           		fileIfUnico.Close();
 	           		return true; 
 	           	} else {
+	           		fileIfUnico.Close();
 	            	throw new Exception("wrong encoding in Efile");	         
 	            }
         	} else if (File.Exists(strInn + strEdatei)) {

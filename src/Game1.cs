@@ -368,11 +368,13 @@ namespace Schilderwald
 
             bOfferProbelauf = true;
             // The practice run is offered only when at least one practice round is configured and
-            // bit 4 of Kmod is set. When it is offered, kabot records that with the b10000 flag.
+            // bit 4 of Kmod is set. kabot takes the Kabot value; when the practice run is offered,
+            // with the b10000 flag.
             if (Convert.ToInt16(this.anzahlProbe) == 0 || !cf.fnisbit(daten.Kmod, 4))
             {
                 this.isTrialRun = false;
                 this.bOfferProbelauf = false;
+                kabot = (uint)daten.Kabot;
             }
             else
                 kabot = ((uint)daten.Kabot | cf.fntonum("b10000"));
@@ -733,6 +735,7 @@ namespace Schilderwald
             }
             else
             {
+                Weiter.Update();
                 Button pressedButton = Weiter.getPressedButton();
                 if (pressedButton == this.trialRunWeiter)
                 {
@@ -1083,7 +1086,7 @@ namespace Schilderwald
                 case GameState.Countdown:
                     { 
                         if (!daten.Bitcode && countdown >= 0)
-                        spriteBatch.DrawString(this.fontAus, this.countdown.ToString(), new Vector2(g.Viewport.Width / 2 - (int)((this.fontAus.MeasureString(this.countdown.ToString()).Y * this.yScale) / 2), g.Viewport.Height / 2 - this.fontAus.LineSpacing / 2), Color.White, 0, Vector2.Zero, this.yScale, SpriteEffects.None, 1);
+                        spriteBatch.DrawString(this.fontAus, this.countdown.ToString(), new Vector2(g.Viewport.Width / 2 - (int)((this.fontAus.MeasureString(this.countdown.ToString()).X * this.yScale) / 2), g.Viewport.Height / 2 - this.fontAus.LineSpacing / 2), Color.White, 0, Vector2.Zero, this.yScale, SpriteEffects.None, 1);
                         break;
                     }
                 case GameState.Game:
@@ -1129,10 +1132,10 @@ namespace Schilderwald
             else
             {
                 this.instrusize = (int)menuFont.MeasureString(instruktionen[1]).X;
-                // Measures the last line of the instructions. Trailing newlines are trimmed first,
-                // so an empty final line is not counted. The Weiter button is aligned to the end
-                // of that line.
-                this.instruLetzteZeileSize = (int)menuFont.MeasureString(instruktionen[1].Substring(instruktionen[1].TrimEnd('\n').LastIndexOf('\n'))).X;
+                // Measures the last line of the instructions, the whole text when it has only one.
+                // Trailing newlines are trimmed first, so an empty final line is not counted. The
+                // Weiter button is aligned to the end of that line.
+                this.instruLetzteZeileSize = (int)menuFont.MeasureString(instruktionen[1].Substring(instruktionen[1].TrimEnd('\n').LastIndexOf('\n') + 1)).X;
                 this.instruLetzteZeileY = (int)menuFont.MeasureString(instruktionen[1]).Y;
             }
 
@@ -1484,7 +1487,12 @@ namespace Schilderwald
             else
             {
                 Font QuestionPngFontMedium = new Font("Arial Unicode MS", 22, FontStyle.Regular);
+                // The texture of the last frame and the font are released, since this runs on
+                // every frame.
+                if (this.Questiontexture != null)
+                    this.Questiontexture.Dispose();
                 this.Questiontexture = RenderAsianText(currentQuestion.Text, new Size(1280, 80),QuestionPngFontMedium, Brushes.White);
+                QuestionPngFontMedium.Dispose();
                 this.QuestionTextSize = this.TextSize;
                 float yScale;
 
@@ -1910,6 +1918,8 @@ namespace Schilderwald
                 // A missing file, an empty first line (ReadLine returns null) or a line too short
                 // for the Substring offsets all end up here. Each is rethrown with the INSTRWAV
                 // context, so startup fails instead of silently running without a suffix.
+                if (this.file != null)
+                    this.file.Close();
                 throw new Exception("Error while reading INSTRWAV: " + e);
             }
 

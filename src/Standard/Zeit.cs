@@ -19,9 +19,7 @@ namespace Schilderwald.Standard
         public static bool warten(GameTime gameTime, double zeit)
         {
             Zeit.gameTime = gameTime;
-            // Milliseconds is only the millisecond part of the TimeSpan, so frames of a second or
-            // longer add too little.
-            passedTime += gameTime.ElapsedGameTime.Milliseconds;
+            passedTime += gameTime.ElapsedGameTime.TotalMilliseconds;
             if (passedTime < zeit)
             {
                 return false;
@@ -39,7 +37,7 @@ namespace Schilderwald.Standard
         /// </summary>
         public static bool warten(double zeit)
         {
-            passedTime += gameTime.ElapsedGameTime.Milliseconds;
+            passedTime += gameTime.ElapsedGameTime.TotalMilliseconds;
             if (passedTime < zeit)
             {
                 return false;

@@ -34,8 +34,8 @@ namespace Schilderwald.Tests
             process.BeginOutputReadLine();
             if (waitForWindow)
             {
-                // The start screen is drawn on the gray background.
-                Until(() => Shot().Is(400, 590, 128, 128, 128), 30, "no start screen");
+                // The start screen is drawn on the gray background (also inside a smaller window).
+                Until(() => Shot().Is(400, 500, 128, 128, 128), 30, "no start screen");
                 Thread.Sleep(1000);
                 Run("xdotool", "search --onlyvisible --name \"\" windowfocus");
                 Thread.Sleep(500);

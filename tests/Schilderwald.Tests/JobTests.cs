@@ -22,6 +22,13 @@ namespace Schilderwald.Tests
                 run.Key(key);
         }
 
+        /// <summary>Replaces text in a file of the copied sample data (code page 850).</summary>
+        static void Replace(string path, string from, string to)
+        {
+            var cp850 = Encoding.GetEncoding(850);
+            File.WriteAllText(path, File.ReadAllText(path, cp850).Replace(from, to), cp850);
+        }
+
         static void AssertGoodRecord(string[] rdat, int questions)
         {
             string[] g = rdat[0].Split(',');
@@ -41,6 +48,36 @@ namespace Schilderwald.Tests
                 run.AnswerQuestions(4);
                 AssertGoodRecord(run.RDat(), 4);
             }
+            // Instructions of one line, and a button caption of spaces alone.
+            using (var run = new GameRun(German, dir => File.WriteAllText(dir + "/user/instru.ins", "Instruktion\r\nEine Zeile.\r\n")))
+            {
+                run.Key("n");
+                PressSceneWeiter(run);
+            }
+            using (var run = new GameRun(German, dir => Replace(dir + "/de/texte.prb", "strJa=Ja", "strJa= ")))
+            {
+                run.Key("n");
+                PressSceneWeiter(run);
+            }
+            // At 640 × 480 the answer rows are scaled by 0.8; a click on the right end of the last
+            // drawn row picks it. The window sits in the middle of the screen, while the game reads
+            // the pointer from the screen's corner.
+            using (var run = new GameRun("DATA/schwld.cfg schwld.e 1 2 0 1 1", dir =>
+            {
+                Replace(dir + "/schwld.cfg", "xRes=800\r\nyRes=600", "xRes=640\r\nyRes=480");
+                Replace(dir + "/de/schwld.e", "b110,0,3,3,3", "b110,0,2,2,1");
+            }))
+            {
+                run.Key("n");
+                Screen s = GameRun.Shot();
+                int ox = Enumerable.Range(0, 400).First(x => !s.Is(x, 300, 0, 0, 0)), oy = Enumerable.Range(0, 300).First(y => !s.Is(400, y, 0, 0, 0));
+                GameRun.Until(() => GameRun.IsButton(s = GameRun.Shot(), ox + 480, oy + 405), 90, "no questions");
+                int bottom = Enumerable.Range(oy + 200, 240).Last(y => !s.Is(ox + 320, y, 128, 128, 128)) - 5;
+                int right = Enumerable.Range(ox + 320, 310).Last(x => !s.Is(x, bottom, 128, 128, 128)) - 3;
+                Assert.True(s.Is(right, bottom, 255, 255, 255), "last row not highlighted yet");
+                run.Click(right - ox, bottom - oy);
+                Assert.True(GameRun.Shot().Is(right, bottom, 160, 200, 255), "the last row is picked");
+            }
         }
 
         [Fact]
@@ -58,6 +95,18 @@ namespace Schilderwald.Tests
                 PressSceneWeiter(run);
                 run.AnswerQuestions(4);
                 AssertGoodRecord(run.RDat(), 4);
+            }
+            // Without the after-practice menu (Tavs bit 0) only Weiter and the cancel button
+            // follow; Down moves the focus to the cancel button.
+            using (var run = new GameRun(German, dir => Replace(dir + "/schwld.cfg", "tavs=3", "tavs=0")))
+            {
+                run.Key("j");
+                PressSceneWeiter(run);
+                run.AnswerQuestions(4);
+                GameRun.Until(() => !GameRun.IsButton(GameRun.Shot(), 655, 520), 10, "questions do not end");
+                run.Key("Down");
+                run.Key("Return");
+                Assert.StartsWith("\"c\",", run.RDat()[0]);
             }
         }
 

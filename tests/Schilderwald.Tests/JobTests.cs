@@ -215,8 +215,7 @@ namespace Schilderwald.Tests
             using (var run = new GameRun(German, dir =>
             {
                 var cp850 = Encoding.GetEncoding(850);
-                string e = File.ReadAllText(dir + "/de/schwld.e", cp850).Replace("b111,0,3,3,3", "b111,0,4,4,3");
-                File.WriteAllText(dir + "/de/schwld.e", e, cp850);
+                Replace(dir + "/de/schwld.e", "b111,0,3,3,3", "b111,0,4,4,3");
                 string[] lst = File.ReadAllLines(dir + "/de/schwld.lst", cp850);
                 lst[1] = string.Join(",", Enumerable.Repeat("3,1,2,4,1,2,8,1,2", 8));
                 File.WriteAllLines(dir + "/de/schwld.lst", lst, cp850);

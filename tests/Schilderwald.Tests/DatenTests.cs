@@ -1,15 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using Xunit;
 
 namespace Schilderwald.Tests
 {
     public class DatenTests
     {
-        static readonly Encoding Cp850 = Encoding.GetEncoding(850);
-
         static Daten Sample(string args = "schwld.e 1 1 0 1 1")
         {
             return new Daten(Paths.Data + "schwld.cfg " + args);
@@ -27,7 +24,7 @@ namespace Schilderwald.Tests
         {
             string dir = CopyOfSample();
             string task = dir + "/de/schwld.e";
-            File.WriteAllText(task, File.ReadAllText(task, Cp850).Replace("b111,0,3,3,3,traf_DE.txt,schwld.lst,3", parameters), Cp850);
+            GameRun.Replace(task, "b111,0,3,3,3,traf_DE.txt,schwld.lst,3", parameters);
             return new Daten(dir + "/schwld.cfg " + args);
         }
 

@@ -117,6 +117,13 @@ namespace Schilderwald.Tests
             }
         }
 
+        /// <summary>Replaces text in a file of the copied sample data (code page 850).</summary>
+        public static void Replace(string path, string from, string to)
+        {
+            var cp850 = Encoding.GetEncoding(850);
+            File.WriteAllText(path, File.ReadAllText(path, cp850).Replace(from, to), cp850);
+        }
+
         public static void CopyDir(string from, string to)
         {
             Directory.CreateDirectory(to);

@@ -22,13 +22,6 @@ namespace Schilderwald.Tests
                 run.Key(key);
         }
 
-        /// <summary>Replaces text in a file of the copied sample data (code page 850).</summary>
-        static void Replace(string path, string from, string to)
-        {
-            var cp850 = Encoding.GetEncoding(850);
-            File.WriteAllText(path, File.ReadAllText(path, cp850).Replace(from, to), cp850);
-        }
-
         static void AssertGoodRecord(string[] rdat, int questions)
         {
             string[] g = rdat[0].Split(',');
@@ -54,7 +47,7 @@ namespace Schilderwald.Tests
                 run.Key("n");
                 PressSceneWeiter(run);
             }
-            using (var run = new GameRun(German, dir => Replace(dir + "/de/texte.prb", "strJa=Ja", "strJa= ")))
+            using (var run = new GameRun(German, dir => GameRun.Replace(dir + "/de/texte.prb", "strJa=Ja", "strJa= ")))
             {
                 run.Key("n");
                 PressSceneWeiter(run);
@@ -64,8 +57,8 @@ namespace Schilderwald.Tests
             // the pointer from the screen's corner.
             using (var run = new GameRun("DATA/schwld.cfg schwld.e 1 2 0 1 1", dir =>
             {
-                Replace(dir + "/schwld.cfg", "xRes=800\r\nyRes=600", "xRes=640\r\nyRes=480");
-                Replace(dir + "/de/schwld.e", "b110,0,3,3,3", "b110,0,2,2,1");
+                GameRun.Replace(dir + "/schwld.cfg", "xRes=800\r\nyRes=600", "xRes=640\r\nyRes=480");
+                GameRun.Replace(dir + "/de/schwld.e", "b110,0,3,3,3", "b110,0,2,2,1");
             }))
             {
                 run.Key("n");
@@ -98,7 +91,7 @@ namespace Schilderwald.Tests
             }
             // Without the after-practice menu (Tavs bit 0) only Weiter and the cancel button
             // follow; Down moves the focus to the cancel button.
-            using (var run = new GameRun(German, dir => Replace(dir + "/schwld.cfg", "tavs=3", "tavs=0")))
+            using (var run = new GameRun(German, dir => GameRun.Replace(dir + "/schwld.cfg", "tavs=3", "tavs=0")))
             {
                 run.Key("j");
                 PressSceneWeiter(run);
@@ -215,7 +208,7 @@ namespace Schilderwald.Tests
             using (var run = new GameRun(German, dir =>
             {
                 var cp850 = Encoding.GetEncoding(850);
-                Replace(dir + "/de/schwld.e", "b111,0,3,3,3", "b111,0,4,4,3");
+                GameRun.Replace(dir + "/de/schwld.e", "b111,0,3,3,3", "b111,0,4,4,3");
                 string[] lst = File.ReadAllLines(dir + "/de/schwld.lst", cp850);
                 lst[1] = string.Join(",", Enumerable.Repeat("3,1,2,4,1,2,8,1,2", 8));
                 File.WriteAllLines(dir + "/de/schwld.lst", lst, cp850);

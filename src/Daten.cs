@@ -153,7 +153,7 @@ namespace Schilderwald
 			float xAustand = ProzentStartPos.X * auflösungStrasse.X - ImageSize.X * auflösungStrasse.X;
 			float yAustand = ProzentStartPos.Y * auflösungStrasse.Y - ImageSize.Y * auflösungStrasse.Y;
 			
-			return (float)Math.Abs(Math.Atan((double)(xAustand/yAustand)));
+			return (float)Math.Abs(Math.Atan(xAustand/yAustand));
 		}
         public static int StartPosY {
         	get {return (int)START_POS.Y;}
@@ -168,7 +168,7 @@ namespace Schilderwald
         
         public static float StrasenWinkel {
         	get {
-	        	return (float)STRASSENWINKEL;
+	        	return STRASSENWINKEL;
         	}
         }
        

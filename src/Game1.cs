@@ -370,7 +370,7 @@ namespace Schilderwald
             // The practice run is offered only when at least one practice round is configured and
             // bit 4 of Kmod is set. kabot takes the Kabot value; when the practice run is offered,
             // with the b10000 flag.
-            if (Convert.ToInt16(this.anzahlProbe) == 0 || !cf.fnisbit(daten.Kmod, 4))
+            if (this.anzahlProbe == 0 || !cf.fnisbit(daten.Kmod, 4))
             {
                 this.isTrialRun = false;
                 this.bOfferProbelauf = false;
@@ -417,8 +417,8 @@ namespace Schilderwald
             // and playback.
             bInstrusprechen = cf.fnisbit(daten.Tavs, 1);
         }
-        public Microsoft.Xna.Framework.Input.Keys Abbruchtast1 { get; set; }
-        public Microsoft.Xna.Framework.Input.Keys Abbruchtast2 { get; set; }
+        public Keys Abbruchtast1 { get; set; }
+        public Keys Abbruchtast2 { get; set; }
         /// <summary>
         /// LoadContent will be called once per game and is the place to load
         /// all of your content.
@@ -428,7 +428,7 @@ namespace Schilderwald
             this.canceled = false;
 
             // Create a new SpriteBatch, which can be used to draw textures.
-            this.yScale = ((float)g.Viewport.Height) / Daten.RefRes.Y;
+            this.yScale = g.Viewport.Height / Daten.RefRes.Y;
             this.daten.yScal = this.yScale;
             touch = cf.fnisbit(daten.Tavs, 2);
             
@@ -509,7 +509,7 @@ namespace Schilderwald
             Abbruch = new MenuButtonList(menuFont);
             fragenabbruchButton = new Button(g,
             this.texAbbruch, "X",
-                new Rectangle(g.Viewport.Width - (int)(1.5f * (float)this.texAbbruch.Width * yScale), (int)(0.5f * (float)this.texAbbruch.Height * yScale / 3), (int)((float)this.texAbbruch.Width * yScale), (int)((float)this.texAbbruch.Height * yScale / 3)),
+                new Rectangle(g.Viewport.Width - (int)(1.5f * this.texAbbruch.Width * yScale), (int)(0.5f * this.texAbbruch.Height * yScale / 3), (int)(this.texAbbruch.Width * yScale), (int)(this.texAbbruch.Height * yScale / 3)),
                 new Rectangle(0, 0, this.texAbbruch.Width, this.texAbbruch.Height / 3),
                 new Rectangle(0, this.texAbbruch.Width, this.texAbbruch.Width, this.texAbbruch.Width),
                 new Rectangle(0, this.texAbbruch.Width * 2, this.texAbbruch.Width, this.texAbbruch.Width), Color.White, 1, menuFont);
@@ -902,14 +902,14 @@ namespace Schilderwald
                             // split on the rounds reached.
                             if (this.aktiveRunde <= (this.anzahlRunden +1) / 2)
                                 nrh1++;
-                            Schilderwald.Questions.Question.setPoints(1);
+                            Question.setPoints(1);
                         }
                         else
                         {
                             fe++;// Frage nicht beantwortet oder falsch
                             if (this.aktiveRunde <= (this.anzahlRunden +1) / 2)
                                 feh1++;
-                            Schilderwald.Questions.Question.setPoints(0);
+                            Question.setPoints(0);
                         }
                     }
 
@@ -1105,7 +1105,7 @@ namespace Schilderwald
             }
             if (this.showLicence)
             {
-                spriteBatch.Draw(Lizenztexture, new Vector2(5, graphics.GraphicsDevice.DisplayMode.Height - (int)LizenzTextSize.Height * 2), new Rectangle(0, 0, (int)LizenzTextSize.Width + 1, (int)LizenzTextSize.Height + 1), Color.Black, 0, Vector2.Zero, (float)graphics.GraphicsDevice.DisplayMode.Width / LizenzTextSize.Width, SpriteEffects.None, 0);
+                spriteBatch.Draw(Lizenztexture, new Vector2(5, graphics.GraphicsDevice.DisplayMode.Height - (int)LizenzTextSize.Height * 2), new Rectangle(0, 0, (int)LizenzTextSize.Width + 1, (int)LizenzTextSize.Height + 1), Color.Black, 0, Vector2.Zero, graphics.GraphicsDevice.DisplayMode.Width / LizenzTextSize.Width, SpriteEffects.None, 0);
             }
             spriteBatch.End();
             
@@ -1119,7 +1119,7 @@ namespace Schilderwald
             // The instruction texts must be filled before they are measured and before
             // RenderAsianText runs, because button positions below depend on those sizes.
             instruktionen[0] = daten.instruUeberschrift; //Überschrift
-            instruktionen[1] = daten.getInstructionen.TrimEnd('\n'); ;//Instruktionstext            
+            instruktionen[1] = daten.getInstructionen.TrimEnd('\n');//Instruktionstext            
             instruktionen[2] = daten.frageProbelauf(); //Probelauf?;
             
             if (Daten.IsAsian)
@@ -1147,7 +1147,7 @@ namespace Schilderwald
 
             this.abbruchButton = new Button(g,
                 texAbbruch, "X",
-                new Rectangle(g.Viewport.Width - (int)(1.5f * (float)texAbbruch.Width * yScale), (int)(0.5f * (float)texAbbruch.Height * yScale / 3), (int)((float)texAbbruch.Width * yScale), (int)((float)texAbbruch.Height * yScale / 3)),
+                new Rectangle(g.Viewport.Width - (int)(1.5f * texAbbruch.Width * yScale), (int)(0.5f * texAbbruch.Height * yScale / 3), (int)(texAbbruch.Width * yScale), (int)(texAbbruch.Height * yScale / 3)),
                 new Rectangle(0, 0, texAbbruch.Width, texAbbruch.Height / 3),
                 new Rectangle(0, texAbbruch.Width, texAbbruch.Width, texAbbruch.Width),
                 new Rectangle(0, texAbbruch.Width * 2, texAbbruch.Width, texAbbruch.Width), Color.White, 2, menuFont);
@@ -1248,7 +1248,7 @@ namespace Schilderwald
 
             this.trialabbruchButton = new Button(g,
                 this.texAbbruch, "X",
-                new Rectangle(g.Viewport.Width - (int)(1.5f * (float)this.texAbbruch.Width * yScale), (int)(0.5f * (float)this.texAbbruch.Height * yScale / 3), (int)((float)this.texAbbruch.Width * yScale), (int)((float)this.texAbbruch.Height * yScale / 3)),
+                new Rectangle(g.Viewport.Width - (int)(1.5f * this.texAbbruch.Width * yScale), (int)(0.5f * this.texAbbruch.Height * yScale / 3), (int)(this.texAbbruch.Width * yScale), (int)(this.texAbbruch.Height * yScale / 3)),
                 new Rectangle(0, 0, this.texAbbruch.Width, this.texAbbruch.Height / 3),
                 new Rectangle(0, this.texAbbruch.Width, this.texAbbruch.Width, this.texAbbruch.Width),
                 new Rectangle(0, this.texAbbruch.Width * 2, this.texAbbruch.Width, this.texAbbruch.Width), Color.White, 1, menuFont);
@@ -1273,7 +1273,7 @@ namespace Schilderwald
 
             SzeneabbruchButton = new Button(g,
                 this.texAbbruch, "X",
-                new Rectangle(g.Viewport.Width - (int)(1.5f * (float)this.texAbbruch.Width * this.yScale), (int)(0.5f * (float)this.texAbbruch.Height * yScale / 3), (int)((float)this.texAbbruch.Width * this.yScale), (int)((float)this.texAbbruch.Height * this.yScale / 3)),
+                new Rectangle(g.Viewport.Width - (int)(1.5f * this.texAbbruch.Width * this.yScale), (int)(0.5f * this.texAbbruch.Height * yScale / 3), (int)(this.texAbbruch.Width * this.yScale), (int)(this.texAbbruch.Height * this.yScale / 3)),
                 new Rectangle(0, 0, this.texAbbruch.Width, this.texAbbruch.Height / 3),
                 new Rectangle(0, this.texAbbruch.Width, this.texAbbruch.Width, this.texAbbruch.Width),
                 new Rectangle(0, this.texAbbruch.Width * 2, this.texAbbruch.Width, this.texAbbruch.Width), Color.White, 1, this.menuFont);
@@ -1322,7 +1322,7 @@ namespace Schilderwald
             // at the top while the stripes scroll.
             for (int i = 0; i < 6; i++)
             {
-                scale = 1 + (float)((float)(midCarsY + (int)(this.mittelstreifenPos * scale + i * (float)this.texEinfachMittelstreifen.Height * yScale * scale)) / (float)g.Viewport.Height * 0.75f);
+                scale = 1 + (float)(midCarsY + (int)(this.mittelstreifenPos * scale + i * (float)this.texEinfachMittelstreifen.Height * yScale * scale)) / g.Viewport.Height * 0.75f;
 
                 int segmentY = midCarsY + (int)(this.mittelstreifenPos * scale) + (int)((i - 1) * (float)this.texEinfachMittelstreifen.Height * yScale * scale);
                 // Above the latest sign (past it) the state after that sign holds, below it the
@@ -1406,7 +1406,7 @@ namespace Schilderwald
 
             // With the cancel button shown, the labels start below it, so they do not overlap it.
             if (cf.fnisbit(daten.khar, 11))
-                TopOfRadioButtons = (int)((((float)this.texAbbruch.Width * 1.5f) + 5) * this.yScale);
+                TopOfRadioButtons = (int)(((this.texAbbruch.Width * 1.5f) + 5) * this.yScale);
             else
                 TopOfRadioButtons = 5;
             
@@ -1414,13 +1414,13 @@ namespace Schilderwald
             {
                 if (!Daten.IsAsian)
                 {
-                    spriteBatch.DrawString(this.menuFont, daten.trialRun(), new Vector2(g.Viewport.Width - ((int)((menuFont.MeasureString(daten.trialRun()).X + this.texAbbruch.Width / 2) * (float)SmallTextScale * yScale)),
+                    spriteBatch.DrawString(this.menuFont, daten.trialRun(), new Vector2(g.Viewport.Width - ((int)((menuFont.MeasureString(daten.trialRun()).X + this.texAbbruch.Width / 2) * SmallTextScale * yScale)),
                         TopOfRadioButtons), Color.Black, 0, Vector2.Zero, this.yScale * SmallTextScale, SpriteEffects.None, 1);
-                    TopOfRadioButtons += (int)((float)this.menuFont.LineSpacing * (float)this.yScale * (float)SmallTextScale);
+                    TopOfRadioButtons += (int)(this.menuFont.LineSpacing * this.yScale * SmallTextScale);
                 }
                 else
                 {
-                    spriteBatch.Draw(this.Trialsmalltexture, new Vector2(g.Viewport.Width - ((int)((this.SmallTrialTextSize.Width + this.texAbbruch.Width / 2) * (float)SmallTextScale * yScale)), TopOfRadioButtons), new Rectangle(0, 0, 200, 50), Color.Black, 0, Vector2.Zero, this.yScale * SmallTextScale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(this.Trialsmalltexture, new Vector2(g.Viewport.Width - ((int)((this.SmallTrialTextSize.Width + this.texAbbruch.Width / 2) * SmallTextScale * yScale)), TopOfRadioButtons), new Rectangle(0, 0, 200, 50), Color.Black, 0, Vector2.Zero, this.yScale * SmallTextScale, SpriteEffects.None, 0);
                     TopOfRadioButtons += (int)(this.SmallTrialTextSize.Height * this.yScale * SmallTextScale);
                 }
             }
@@ -1437,7 +1437,7 @@ namespace Schilderwald
                         DebugInfo = daten.getScene() + ": " + this.aktiveRunde + "/" + this.anzahlRunden;
                     spriteBatch.DrawString(this.menuFont, DebugInfo, new Vector2(g.Viewport.Width - (int)(menuFont.MeasureString(DebugInfo).X + this.texAbbruch.Width / 2) * SmallTextScale * yScale, TopOfRadioButtons), Color.Black, 0, Vector2.Zero, this.yScale * SmallTextScale, SpriteEffects.None, 1);
                     DebugInfo = daten.getQuestion() + ": " + entities.Questions.QuestionRound + "/" + entities.Questions.QuestionSequence.Length;
-                    spriteBatch.DrawString(this.menuFont, DebugInfo, new Vector2(g.Viewport.Width - (int)(menuFont.MeasureString(DebugInfo).X + this.texAbbruch.Width / 2) * SmallTextScale * yScale, TopOfRadioButtons + (int)((float)this.menuFont.LineSpacing * (float)this.yScale * (float)SmallTextScale)), Color.Black, 0, Vector2.Zero, this.yScale * SmallTextScale, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(this.menuFont, DebugInfo, new Vector2(g.Viewport.Width - (int)(menuFont.MeasureString(DebugInfo).X + this.texAbbruch.Width / 2) * SmallTextScale * yScale, TopOfRadioButtons + (int)(this.menuFont.LineSpacing * this.yScale * SmallTextScale)), Color.Black, 0, Vector2.Zero, this.yScale * SmallTextScale, SpriteEffects.None, 1);
                 }
                 else
                 {
@@ -1499,7 +1499,7 @@ namespace Schilderwald
                 // Asian question text that would be wider than the screen is shrunk to fit the
                 // screen width. Otherwise it uses the normal scale.
                 if (QuestionTextSize.Width * this.yScale > this.width)
-                    yScale = (float)width / QuestionTextSize.Width;
+                    yScale = width / QuestionTextSize.Width;
                 else
                     yScale = this.yScale;
 
@@ -1784,7 +1784,7 @@ namespace Schilderwald
             // questions it keeps the -999 placeholder.
             if (this.NchoiceFragen > 0 && this.SumOfChoices > 0)
             {
-                this.z4 = (float)this.NchoiceFragen / (float)this.SumOfChoices;
+                this.z4 = (float)this.NchoiceFragen / this.SumOfChoices;
             }
             else
             {
@@ -1861,19 +1861,19 @@ namespace Schilderwald
 
         private float xScaleFloat(float wert)
         {
-          return cf.xScaleFloat(wert, Convert.ToInt32(width), Daten.RefRes);
+          return cf.xScaleFloat(wert, width, Daten.RefRes);
         }
         private float yScaleFloat(float wert)
         {
-          return cf.yScaleFloat(wert, Convert.ToInt32(height), Daten.RefRes);
+          return cf.yScaleFloat(wert, height, Daten.RefRes);
         }
         private int xScal(int wert)
         {
-          return cf.xScal(wert, Convert.ToInt32(width), Daten.RefRes);
+          return cf.xScal(wert, width, Daten.RefRes);
         }
         private int yScal(int wert)
         {
-          return cf.yScal(wert, Convert.ToInt32(height), Daten.RefRes);
+          return cf.yScal(wert, height, Daten.RefRes);
         }
 
         // Lesen der Instrwav-Datei
@@ -1895,7 +1895,7 @@ namespace Schilderwald
                 }
                 else
                 {
-                    this.file = new StreamReader(path, System.Text.Encoding.GetEncoding((int)daten.Codepage));
+                    this.file = new StreamReader(path, System.Text.Encoding.GetEncoding(daten.Codepage));
                 }
 
                 string strwav = file.ReadLine();

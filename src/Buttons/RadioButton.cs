@@ -341,10 +341,10 @@ namespace Schilderwald.Buttons
 
         public void Update()
         {
-            mouseState = Microsoft.Xna.Framework.Input.Mouse.GetState();
+            mouseState = Mouse.GetState();
             mousePositon = new Rectangle(mouseState.X, mouseState.Y, 1, 1);
 
-            keyboardState = Microsoft.Xna.Framework.Input.Keyboard.GetState();
+            keyboardState = Keyboard.GetState();
             Microsoft.Xna.Framework.Input.Keys[] nichtlos = keyboardState.GetPressedKeys();
 
             // Tab appears in this condition, so it always moves focus in the same direction as

@@ -56,7 +56,7 @@ namespace Schilderwald.Entities
             if (active)
             {
                 if(skalauto)
-                    faktor = cf.xScaleFloat((float)(AUTO_SKAL + position.Y / Daten.Auflösung.Y * AUTO_SKAL), (int)Daten.Auflösung.X, Daten.RefRes);
+                    faktor = cf.xScaleFloat(AUTO_SKAL + position.Y / Daten.Auflösung.Y * AUTO_SKAL, (int)Daten.Auflösung.X, Daten.RefRes);
                 else
                     faktor = cf.xScaleFloat(AUTO_SKAL, (int)Daten.Auflösung.X, Daten.RefRes);
 

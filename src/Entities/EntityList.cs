@@ -102,7 +102,7 @@ namespace Schilderwald.Entities
                 // For car i of n the upper bound grows linearly from entityCount slots to
                 // MaxEntities slots. Example: 3 preset, 9 total, 3 cars, 1000 ms: car 1 ends at
                 // 3*(1+1/3*2)*1000-200 = 4800.
-                finalCycle = entityCount * (1 + (((float)i/(float)numberOfCars)* ((float)MaxEntities/(float)entityCount - 1))) * durationPerEntity - Laufzeit; 
+                finalCycle = entityCount * (1 + (((float)i/numberOfCars)* ((float)MaxEntities/entityCount - 1))) * durationPerEntity - Laufzeit; 
                 
                 // Each car starts after the previous car's time plus delay, so car times increase.
                 runtime = random.Next((int)startCycle, (int)finalCycle);

@@ -35,7 +35,7 @@ namespace Schilderwald.Entities
         /// Vertical scale of the current resolution against the reference resolution, applied to
         /// the pole height.
         /// </summary>
-        private float yScale = (float)(Daten.Auflösung.Y / Daten.RefRes.Y);
+        private float yScale = Daten.Auflösung.Y / Daten.RefRes.Y;
 
         //Quellrechteck des Schildes
         private Rectangle quellRect = new Rectangle(0, 0, 240, 240);
@@ -64,7 +64,7 @@ namespace Schilderwald.Entities
             // 8 and above in row 2; e.g. type 9 gives X 240, Y 480.
             if ((int)signType > 7)
             {
-                quellRect.Y = (int)(2 * TEXTURHOEHE);
+                quellRect.Y = 2 * TEXTURHOEHE;
                 quellRect.X = TEXTURBREITE * ((int)signType - 8);
             }
             else if ((int)signType > 3)

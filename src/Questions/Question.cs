@@ -46,7 +46,7 @@ namespace Schilderwald.Questions
         {
             get
             {
-                if (anzahlMöglicherPunkte != 0) return (float)1 / (float)anzahlMöglicherPunkte * (float)auswertung;
+                if (anzahlMöglicherPunkte != 0) return 1f / anzahlMöglicherPunkte * auswertung;
                 return 1;
             }
         }
@@ -58,7 +58,7 @@ namespace Schilderwald.Questions
         {
             get
             {
-                if (GesamtanzahlMöglicherPunkte != 0) return (float)1 / (float)GesamtanzahlMöglicherPunkte * (float)Gesamtauswertung;
+                if (GesamtanzahlMöglicherPunkte != 0) return 1f / GesamtanzahlMöglicherPunkte * Gesamtauswertung;
                 return 1;
             }
         }

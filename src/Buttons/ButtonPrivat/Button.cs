@@ -262,7 +262,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
                     }
                 }
             }
-            mousePositon = new Rectangle((int)mouseState.X, (int)mouseState.Y, 1, 1);
+            mousePositon = new Rectangle(mouseState.X, mouseState.Y, 1, 1);
 
             #region H2xH
             //finger auf button //in button mit finger
@@ -470,7 +470,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
             {
                  float widthScale = destinationViereck.Width / (fontButton.MeasureString(wert).X + padding),
                  heightScale = destinationViereck.Height / (fontButton.MeasureString(wert).Y + padding),
-                 scale = Math.Min(widthScale, heightScale); ;
+                 scale = Math.Min(widthScale, heightScale);
 
                 textWitdh = (int)(fontButton.MeasureString(wert).X * scale);
                 textHeigth = (int)(fontButton.MeasureString(wert).Y * scale);
@@ -482,7 +482,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
                 // division gives infinity.
                 float widthScale = destinationViereck.Width / TextSize.Width,
                  heightScale = destinationViereck.Height / TextSize.Height,
-                 scale = Math.Min(widthScale, heightScale); ;
+                 scale = Math.Min(widthScale, heightScale);
 
                 textWitdh = (int)(TextSize.Width * scale);
                 textHeigth = (int)(TextSize.Height * scale);

@@ -340,11 +340,10 @@ namespace Schilderwald
         
         public string getCountry {
 			get {
-				string country = "";
 				// The country code is the text between the first '_' and the first '.', so
 				// "xyz_de.txt" gives "DE". A name without '_' or with '.' before '_' makes
 				// Substring throw.
-				country = strSchFile.Substring(strSchFile.IndexOf("_") + 1, strSchFile.IndexOf(".") - (strSchFile.IndexOf("_") + 1)).ToUpper();
+				string country = strSchFile.Substring(strSchFile.IndexOf("_") + 1, strSchFile.IndexOf(".") - (strSchFile.IndexOf("_") + 1)).ToUpper();
 				
 				if (country.Equals("X")) {
 					// The code "X" falls back to characters 2-3 of strGXXTriple. That string needs
@@ -382,11 +381,9 @@ namespace Schilderwald
 			return Math.Min(rnd.Next(min, Math.Max(max+1, min)), max);
         }   
         public int numberOfCars(int schilder) {
-			int max = nMaxSign;
-			int max2 = nMaxKfz;
 			// The result lies in 0..min(nMaxKfz, nMaxSign)-1. When that minimum is 0 the result is
 			// 0. A negative value makes Next throw.
-			return rnd.Next(0, Math.Min(max2, max));
+			return rnd.Next(0, Math.Min(nMaxKfz, nMaxSign));
         }
         public string getScene() {
 			return schld[1];

@@ -242,11 +242,9 @@ namespace Schilderwald
             Contentsubdir = "Schwld/";
             pathtoinstruwav = "schwld"+this.ReadInstrWav();
 
-            bool fileexists;
             string datei = "Content/" + Contentsubdir + pathtoinstruwav + ".wma";
 
-            fileexists = File.Exists(datei);
-            if (!fileexists)
+            if (!File.Exists(datei))
             {
                 // "schwld" plus the four or five characters from ReadInstrWav is always at least
                 // ten characters long, so Substring(0, 8) cannot throw. It keeps "schwld" plus the
@@ -950,8 +948,7 @@ namespace Schilderwald
                 {
                     Texture2D TextRadioButtonTexture = RenderAsianText(currentQuestion.Answers[i], new Size(640, 80), fontQuestions, Brushes.Black);
 
-                    SizeF TextSize = this.TextSize;
-                    fragenButton.addRadioButton((int)(((this.isTrialRun ? 250 + this.SmallTrialTextSize.Height : 250)) * this.yScale), currentQuestion.Answers[i], TextRadioButtonTexture, TextSize);
+                    fragenButton.addRadioButton((int)(((this.isTrialRun ? 250 + this.SmallTrialTextSize.Height : 250)) * this.yScale), currentQuestion.Answers[i], TextRadioButtonTexture, this.TextSize);
                 }
                 else
                     fragenButton.addRadioButton((int)(((this.isTrialRun ? 250 + this.menuFont.LineSpacing : 250)) * this.yScale), currentQuestion.Answers[i]);

@@ -345,7 +345,6 @@ namespace Schilderwald.Buttons
             mousePositon = new Rectangle(mouseState.X, mouseState.Y, 1, 1);
 
             keyboardState = Keyboard.GetState();
-            Microsoft.Xna.Framework.Input.Keys[] nichtlos = keyboardState.GetPressedKeys();
 
             // Tab appears in this condition, so it always moves focus in the same direction as
             // Left, and the Right branch below never handles it.
@@ -394,7 +393,7 @@ namespace Schilderwald.Buttons
             else
             {
 
-                foreach (Keys key in nichtlos)
+                foreach (Keys key in keyboardState.GetPressedKeys())
                 {
                     gedrueckteTaste = key.ToString().ToLower();
                     for (int i = start; i < values.Count; i++)

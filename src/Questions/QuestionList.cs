@@ -97,9 +97,7 @@ namespace Schilderwald.Questions
 
         public Queue<SignType> getSignSequence(int startIndex, int numberOfSigns, int lastSign)
         {
-            string str = roadLst[1];
-
-            string[] parts = str.Split(',');
+            string[] parts = roadLst[1].Split(',');
             int listLength = parts.Length;
 
             int i = startIndex;
@@ -144,14 +142,12 @@ namespace Schilderwald.Questions
             }
 
             Queue<SignType> targSigns = new Queue<SignType>(numberOfSigns);
-            int temp;
 
             for (int k = startIndex; k < startIndex + numberOfSigns; k++)
             {
                 // Sign numbers in the file start at 1, SignType values at 0; e.g. "3" becomes
                 // SignType value 2.
-                temp = Convert.ToInt16(parts[k]) - 1;
-                targSigns.Enqueue((SignType)temp);
+                targSigns.Enqueue((SignType)(Convert.ToInt16(parts[k]) - 1));
             }
 
             return targSigns;

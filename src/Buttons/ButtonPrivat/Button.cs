@@ -336,8 +336,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
             #region erste aktion
             else
             {
-                Keys[] hilfe = keyboardState.GetPressedKeys();
-                foreach (Keys tastaturtasten in hilfe)
+                foreach (Keys tastaturtasten in keyboardState.GetPressedKeys())
                 {
                     // Keys enum names in lower case, e.g. Keys.A gives "a", so a caption starting
                     // with that letter is its hotkey.

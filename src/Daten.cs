@@ -144,14 +144,14 @@ namespace Schilderwald
 		}
 
 		private static float winkelRechner() {
-			Vector2 ImageSize = new Vector2(1.0f / IMAGE_SIZE.X * END_POS.X, 1.0f / IMAGE_SIZE.Y * END_POS.Y);
+			Vector2 prozentEndPos = new Vector2(1.0f / IMAGE_SIZE.X * END_POS.X, 1.0f / IMAGE_SIZE.Y * END_POS.Y);
 			
 			// The start point lies at 112/527 of the width and at the top (0/512). The end point
 			// lies at the left edge (0/527) and the bottom (512/512). With an 800x600 road area,
 			// xAustand = 0.2125*800 = 170 and yAustand = -600, so the angle is atan(170/600),
 			// about 0.276 rad. The sign is dropped by Math.Abs.
-			float xAustand = ProzentStartPos.X * auflösungStrasse.X - ImageSize.X * auflösungStrasse.X;
-			float yAustand = ProzentStartPos.Y * auflösungStrasse.Y - ImageSize.Y * auflösungStrasse.Y;
+			float xAustand = ProzentStartPos.X * auflösungStrasse.X - prozentEndPos.X * auflösungStrasse.X;
+			float yAustand = ProzentStartPos.Y * auflösungStrasse.Y - prozentEndPos.Y * auflösungStrasse.Y;
 			
 			return (float)Math.Abs(Math.Atan(xAustand/yAustand));
 		}

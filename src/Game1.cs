@@ -1007,15 +1007,15 @@ namespace Schilderwald
         /// </summary>
         protected void updateProbelauf(GameTime gameTime)
         {
-            int testcountdown = (int)(g.Viewport.Height / (fontAus.LineSpacing * this.yScale));
-            if (this.countdown < testcountdown + 1)
+            int maxZeilen = (int)(g.Viewport.Height / (fontAus.LineSpacing * this.yScale));
+            if (this.countdown < maxZeilen + 1)
             {
                 if (Zeit.warten(gameTime, 500))
                 {
                     this.countdown++;
                 }
             }
-            else if (this.countdown >= testcountdown + 1)
+            else if (this.countdown >= maxZeilen + 1)
             {
                 this.gameState = GameState.Load;
                 countdown = daten.Countdown;
@@ -1293,13 +1293,13 @@ namespace Schilderwald
         {
             if (!Daten.IsAsian)
             {
-                int countdown1 = (int)(g.Viewport.Height / (fontAus.LineSpacing * this.yScale)) - 1;
-                return (int)((g.Viewport.Width - fontAus.MeasureString(test).X * yScale) / countdown1);
+                int abstaende = (int)(g.Viewport.Height / (fontAus.LineSpacing * this.yScale)) - 1;
+                return (int)((g.Viewport.Width - fontAus.MeasureString(test).X * yScale) / abstaende);
             }
             else
             {
-                int countdown1 = (int)(g.Viewport.Height / (TrialTextTextSize.Height * this.yScale)) - 1;
-                return (int)((g.Viewport.Width - (int)(TrialTextTextSize.Width * this.yScale)) / countdown1);
+                int abstaende = (int)(g.Viewport.Height / (TrialTextTextSize.Height * this.yScale)) - 1;
+                return (int)((g.Viewport.Width - (int)(TrialTextTextSize.Width * this.yScale)) / abstaende);
             }
 
         }
@@ -1380,16 +1380,16 @@ namespace Schilderwald
         private void drawProbelauf(SpriteBatch spriteBatch)
         {
             this.IsMouseVisible = false;
-            int countdown1 = this.calculateTextOffset(daten.trialRun());
+            int textOffset = this.calculateTextOffset(daten.trialRun());
 
             // countdown is the number of label lines grown so far in updateProbelauf. Each line is
             // one step higher and further right.
             for (int i = 0; i < countdown; i++)
             {
                 if (!Daten.IsAsian)
-                    spriteBatch.DrawString(this.fontAus, daten.trialRun(), new Vector2(i * countdown1, g.Viewport.Height - (1 + i) * this.fontAus.LineSpacing * this.yScale), Color.Black, 0, Vector2.Zero, this.yScale, SpriteEffects.None, 0);
+                    spriteBatch.DrawString(this.fontAus, daten.trialRun(), new Vector2(i * textOffset, g.Viewport.Height - (1 + i) * this.fontAus.LineSpacing * this.yScale), Color.Black, 0, Vector2.Zero, this.yScale, SpriteEffects.None, 0);
                 else
-                    spriteBatch.Draw(this.TrialTexttexture, new Vector2(i * countdown1, g.Viewport.Height - (1 + i) * this.TrialTextTextSize.Height * this.yScale), new Rectangle(0, 0, (int)this.TrialTextTextSize.Width, (int)TrialTextTextSize.Height), Color.Black, 0, Vector2.Zero, this.yScale, SpriteEffects.None, 0);
+                    spriteBatch.Draw(this.TrialTexttexture, new Vector2(i * textOffset, g.Viewport.Height - (1 + i) * this.TrialTextTextSize.Height * this.yScale), new Rectangle(0, 0, (int)this.TrialTextTextSize.Width, (int)TrialTextTextSize.Height), Color.Black, 0, Vector2.Zero, this.yScale, SpriteEffects.None, 0);
             }
 
         }

@@ -88,7 +88,7 @@ namespace Schilderwald.Entities
 
             int countCar = 0;
             int countPass = 0;
-            int countMoto = 0;
+            int countNonMotorcycle = 0;
 
             float startCycle = 0;
             float finalCycle = 0;
@@ -109,9 +109,8 @@ namespace Schilderwald.Entities
 
                 CarType ct = (CarType)random.Next(0, 5);
                 
-                // This counts every vehicle that is not a motorcycle, despite the name.
                 if (ct != CarType.motorcycle){
-                    countMoto++;
+                    countNonMotorcycle++;
                 }
 
                 addEntity(new Car(ct,runtime));
@@ -183,7 +182,7 @@ namespace Schilderwald.Entities
                 }
             }
             // ThereWasACar is true only if exactly one non-motorcycle vehicle was placed.
-            if (countMoto == 1)
+            if (countNonMotorcycle == 1)
             {
                 questions.ThereWasACar = true;
             }

@@ -56,11 +56,11 @@ namespace Schilderwald.Buttons.ButtonPrivat
 
 
         /// <summary>
-        /// Two separate accept keys, both Enter by default; Eingabe sets this one and altEingabe
-        /// sets the next, and a key matching either can press the button.
+        /// Two separate accept keys, both Enter by default; Eingabe sets the first and altEingabe
+        /// the second, and a key matching either can press the button.
         /// </summary>
-        private Keys eingebe = Keys.Enter;
         private Keys eingabe = Keys.Enter;
+        private Keys alternativeEingabe = Keys.Enter;
 
         //Inhalt des Viereckes
         private string wert = "";
@@ -165,7 +165,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
         {
             set
             {
-                eingebe = value;
+                eingabe = value;
             }
         }
 
@@ -173,7 +173,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
         {
             set
             {
-                eingabe = value;
+                alternativeEingabe = value;
             }
         }
 
@@ -360,8 +360,8 @@ namespace Schilderwald.Buttons.ButtonPrivat
                         gedrueckt = true;
                         released = false;
                     }
-                    else if (released && (keyString == eingebe.ToString().ToLower() ||
-                        keyString == eingabe.ToString().ToLower())) //enter mit released
+                    else if (released && (keyString == eingabe.ToString().ToLower() ||
+                        keyString == alternativeEingabe.ToString().ToLower())) //enter mit released
                     {
                         gedrueckt = true;
                         released = false;

@@ -38,7 +38,7 @@ namespace Schilderwald.Entities
         private float yScale = Daten.Auflösung.Y / Daten.RefRes.Y;
 
         //Quellrechteck des Schildes
-        private Rectangle quellRect = new Rectangle(0, 0, 240, 240);
+        private Rectangle quellRect = new Rectangle(0, 0, TEXTURBREITE, TEXTURHOEHE);
 
         //Letzter Verkehrszeichentyp
         private SignType lastSign = (SignType)(-1);

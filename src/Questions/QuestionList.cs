@@ -247,26 +247,26 @@ namespace Schilderwald.Questions
                     if (!check)
                     {
                         // Questions 3, 4 and 5 may never be asked first.
-                        if ((QuestionSequence[i] == 5 || QuestionSequence[i] == 3 || QuestionSequence[i] == 4) && (i == 0)) { check = true; }
+                        if ((QuestionSequence[i] == (int)QuestionType.colorOfCar || QuestionSequence[i] == (int)QuestionType.vehicleCount || QuestionSequence[i] == (int)QuestionType.whichVehicles) && (i == 0)) { check = true; }
                         else
                         {
-                            if (QuestionSequence[i] == 5)
+                            if (QuestionSequence[i] == (int)QuestionType.colorOfCar)
                             {
                                 check = true;
 
-                                //Kontrolle, ob colorOfCar gestellt worden ist
+                                //Kontrolle, ob whichVehicles gestellt worden ist
                                 for (int k = 0; k < i; k++)
                                 {
-                                    if (QuestionSequence[k] == 4) { check = false; }
+                                    if (QuestionSequence[k] == (int)QuestionType.whichVehicles) { check = false; }
                                 }
-                                //Wenn colorOfCar noch in der Sequenz fehlt, wird er an einer zufälligen früheren Stelle eingefügt
+                                //Wenn whichVehicles noch in der Sequenz fehlt, wird er an einer zufälligen früheren Stelle eingefügt
                                 if (check)
                                 {
                                     // Question 5 is only allowed after question 4; if 4 is missing
                                     // it overwrites a random earlier slot other than the first,
                                     // which can drop a question already drawn (at the second slot
                                     // it takes the place of 5 itself).
-                                    QuestionSequence[rnd.Next(1, i)] = 4;
+                                    QuestionSequence[rnd.Next(1, i)] = (int)QuestionType.whichVehicles;
                                     check = false;
                                 }
                             }
@@ -276,7 +276,7 @@ namespace Schilderwald.Questions
                                 {
                                     // With no vehicles, drawing question 3 or 4 narrows the range
                                     // by two once, so the upper questions are no longer drawn.
-                                    if ((QuestionSequence[i] == 4 || QuestionSequence[i] == 3) && vehicleCount == 0)
+                                    if ((QuestionSequence[i] == (int)QuestionType.whichVehicles || QuestionSequence[i] == (int)QuestionType.vehicleCount) && vehicleCount == 0)
                                     {
                                         length -= 2;
                                         hadThree = true;

@@ -35,8 +35,8 @@ namespace Schilderwald.Buttons.ButtonPrivat
 
         private MyButtonState myButtonState;
         /// <summary>
-        /// Indexed by (int)MyButtonState, so the enum values inactive, active and pressed must stay
-        /// 0, 1 and 2; Draw picks the same slots by number.
+        /// Indexed by (int)MyButtonState, here and in Draw, so the enum values inactive, active and
+        /// pressed must stay 0, 1 and 2.
         /// </summary>
         private Rectangle[] sourceViereck = new Rectangle[3];
 
@@ -430,7 +430,7 @@ namespace Schilderwald.Buttons.ButtonPrivat
         {
             
             // Index into sourceViereck: 0 inactive, 1 active, 2 pressed.
-            int viereck = 0; // 0-inaktiv 1-aktiv 2-gedrückt
+            int viereck = (int)MyButtonState.inactive; // 0-inaktiv 1-aktiv 2-gedrückt
             Color farbtext = Color.Black;
             // Must run before the text position is used in drawing: it updates textWitdh and
             // textHeigth, so textx and texty above still use the previous frame's size.
@@ -439,12 +439,12 @@ namespace Schilderwald.Buttons.ButtonPrivat
             int texty = destinationViereck.Y + destinationViereck.Height / 2 - textHeigth / 2;
             if (myButtonState == MyButtonState.active)
             {
-                viereck = 1;
+                viereck = (int)MyButtonState.active;
                 farbtext = Color.LightGreen;
             }
             else if (myButtonState == MyButtonState.pressed)
             {
-                viereck = 2;
+                viereck = (int)MyButtonState.pressed;
             }
             
             //Der Button
